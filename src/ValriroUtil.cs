@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-public class ValriroUtil
+public static class ValriroUtil
 {
     /// <summary>
     /// Counts only direct children that are active themselves and named exactly as given.
@@ -18,7 +18,7 @@ public class ValriroUtil
 		return result.Count();
     }
 
-	public static List<GameObject> Listchild(GameObject go)
+	public static List<GameObject> Listchild(this GameObject go)
     {
 		var result 	= go.transform.Cast<Transform> ()
 			.Select(x => x.gameObject)
