@@ -183,6 +183,8 @@ public class LevelTests
         GameObject.Find("Script").GetComponent<InitMap>().intSaveData();
         Vector3 position = enemy.transform.position;
 
+        // A second run starts with a fresh Global.
+        Global.sCurWave = Global.sHeath = Global.sPrice = 0;
         LevelScene.build(1);
         Host.frame(1 / 30f);
         Assert.Equal(new[] { "3/5", "17", "321" }, new[] { top(0), top(1), top(2) });
