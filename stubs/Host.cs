@@ -42,14 +42,15 @@ namespace UnityEngine
             return new[] { go }.Concat(go.transform.mChildren.ToList().SelectMany(child => tree(child.gameObject)));
         }
 
-        internal static List<Collider> colliders()
+        /// <summary>The components of type T on the active objects among these.</summary>
+        private static List<T> active<T>(IEnumerable<GameObject> objects)
         {
-            return scene().Where(go => go.activeInHierarchy).SelectMany(go => go.mComponents.OfType<Collider>()).ToList();
+            return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.mComponents.OfType<T>()).ToList();
         }
 
-        private static List<MonoBehaviour> behaviours()
+        internal static List<Collider> colliders()
         {
-            return scene().Where(go => go.activeInHierarchy).SelectMany(go => go.mComponents.OfType<MonoBehaviour>()).ToList();
+            return active<Collider>(scene());
         }
 
         /// <summary>Calls the script's method of that name, private or not, if it has one.</summary>
@@ -69,7 +70,7 @@ namespace UnityEngine
         /// <summary>Awakes the scripts not yet awake on the active part of the object's hierarchy.</summary>
         internal static void wake(GameObject go)
         {
-            foreach (MonoBehaviour script in tree(go).Where(g => g.activeInHierarchy).SelectMany(g => g.mComponents.OfType<MonoBehaviour>()).ToList())
+            foreach (MonoBehaviour script in active<MonoBehaviour>(tree(go)))
             {
                 if (!script.mAwoken)
                 {
@@ -158,17 +159,16 @@ namespace UnityEngine
             sFrame++;
             Time.deltaTime = seconds * Time.timeScale;
             sClock += Time.deltaTime;
-            foreach (MonoBehaviour script in behaviours().Where(b => !b.mAwoken))
+            foreach (GameObject root in sRoots.ToList())
             {
-                script.mAwoken = true;
-                call(script, "Awake");
+                wake(root);
             }
-            foreach (MonoBehaviour script in behaviours().Where(b => b.enabled && !b.mStarted))
+            foreach (MonoBehaviour script in active<MonoBehaviour>(scene()).Where(b => b.enabled && !b.mStarted))
             {
                 script.mStarted = true;
                 call(script, "Start");
             }
-            foreach (MonoBehaviour script in behaviours().Where(b => b.enabled && b.mStarted))
+            foreach (MonoBehaviour script in active<MonoBehaviour>(scene()).Where(b => b.enabled && b.mStarted))
             {
                 if (script.gameObject.activeInHierarchy)
                     call(script, "Update");
