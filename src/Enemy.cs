@@ -387,8 +387,8 @@ public class Enemy : MonoBehaviour
 
         this.gameObject.SetActive(false);
 
-        // The win shows only after the last wave spawned and no enemy child remains.
-        if (Global.sIsLastEnemy)
+        // The win shows only after the last wave spawned, no enemy child remains and a life is left.
+        if (Global.sIsLastEnemy && Global.sHeath > 0)
             if (ValriroUtil.Listchild(enemyPre).Count == 0)
             {
                 Global.sIsWin = true;

@@ -256,8 +256,8 @@ public class InitCanvas : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 1 = wave counter, 2 = health, 3 = gold, 4 = diamonds; the currency format is used for
-	/// grouping with the "$" stripped.
+	/// 1 = wave counter, 2 = health, 3 = gold, 4 = diamonds; the number format is used for
+	/// grouping.
 	/// </summary>
 	public void updatePrice(int state)
     {
@@ -268,17 +268,17 @@ public class InitCanvas : MonoBehaviour
 		} 
         else if (state == 2)
         {
-			pnTop.GetChild (1).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:C0}",Global.sHeath).Replace("$", string.Empty);
+			pnTop.GetChild (1).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:N0}",Global.sHeath);
 			pnTop.GetChild (1).GetChild (1).GetComponent<Animator> ().Play ("ZoomOut", 0, 0f);
 		} 
         else if (state == 3) 
         {
-			pnTop.GetChild (2).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:C0}",Global.sPrice).Replace("$", string.Empty);
+			pnTop.GetChild (2).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:N0}",Global.sPrice);
 			pnTop.GetChild (2).GetChild (1).GetComponent<Animator> ().Play ("ZoomOut", 0, 0f);
 		} 
         else if (state == 4)
         {
-			pnTop.GetChild (3).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:C0}",PlayerPrefs.GetInt (Global.KEY_DIAMOND)).Replace("$", string.Empty);
+			pnTop.GetChild (3).GetChild (1).GetComponent<Text> ().text					= string.Format("{0:N0}",PlayerPrefs.GetInt (Global.KEY_DIAMOND));
 			pnTop.GetChild (3).GetChild (1).GetComponent<Animator> ().Play ("ZoomOut", 0, 0f);
 		}
 	}

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using System.Xml.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class LevelImport : MonoBehaviour
@@ -47,15 +48,15 @@ public class LevelImport : MonoBehaviour
 		foreach(var item in items)
 		{
 			Vector3 position;
-			position=new Vector3(float.Parse(item.Attribute("X").Value),float.Parse(item.Attribute("Y").Value),float.Parse(item.Attribute("Z").Value));
+			position=new Vector3(float.Parse(item.Attribute("X").Value, CultureInfo.InvariantCulture),float.Parse(item.Attribute("Y").Value, CultureInfo.InvariantCulture),float.Parse(item.Attribute("Z").Value, CultureInfo.InvariantCulture));
 			Quaternion roat;
 			roat = new Quaternion ();
 			roat =Quaternion.identity;
 			// XR, YR and ZR are Euler angles in degrees.
 			roat.eulerAngles = new Vector3 (
-				float.Parse (item.Attribute ("XR").Value),
-				float.Parse (item.Attribute ("YR").Value), 
-				float.Parse (item.Attribute ("ZR").Value));				
+				float.Parse (item.Attribute ("XR").Value, CultureInfo.InvariantCulture),
+				float.Parse (item.Attribute ("YR").Value, CultureInfo.InvariantCulture), 
+				float.Parse (item.Attribute ("ZR").Value, CultureInfo.InvariantCulture));				
 			GameObject Obj = Instantiate(pre,position,roat) as GameObject;
 			Obj.transform.parent = parent.GetChild (child);
 		}

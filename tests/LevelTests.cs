@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -68,6 +70,17 @@ public class LevelTests
         Assert.Equal(new Vector3(58, 0, 33), Map.mLinePoses[5]);
         Assert.Empty(Map.mLinePoses2);
         Assert.Equal(new[] { "1/5", "20", "200" }, new[] { top(0), top(1), top(2) });
+
+        // Map data is dot-decimal whatever the device's language.
+        string file = Path.Combine(System.AppContext.BaseDirectory, "Resources/Map/map0.xml");
+        File.WriteAllText(file, "<Elements><Map0><Line X=\"4.5\" Y=\"0\" Z=\"33\" XR=\"0\" YR=\"0\" ZR=\"0\"/></Map0><Map4/></Elements>");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Global.sMap = 0;
+        GameObject map = (GameObject)Object.Instantiate(Resources.Load("Map/Map1"));
+        CultureInfo.CurrentCulture = culture;
+        File.Delete(file);
+        Assert.Equal(4.5f, map.transform.GetChild(0).GetChild(0).position.x);
     }
 
     [Theory]
@@ -123,6 +136,15 @@ public class LevelTests
         Assert.Equal("LOSE", canvas.pnResult.GetChild(2).GetChild(0).GetComponent<Text>().text);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("", PlayerPrefs.GetString("Save1"));
+
+        // The last enemy takes the last life: a loss, not a win after it.
+        start(1);
+        Global.sHeath = 1;
+        Global.sIsLastEnemy = true;
+        spawn(new EnemyModel { level = 1, line = 1, nextPos = 5, posX = 56, posZ = 33, curHeath = 60 }, false);
+        Host.run(1);
+        Assert.False(Global.sIsWin);
+        Assert.Equal(0, PlayerPrefs.GetInt(Global.KEY_MAP + 1));
     }
 
     [Fact]
