@@ -87,8 +87,8 @@ public class Enemy : MonoBehaviour
 
             // Restored health bar is scaled by the remaining fraction, e.g. 0.2 size at half
             // health gives 0.1.
-            float per1 = (float)mModel.curHeath / (float)mModel.heath;
-            heathBar.localScale = Vector3.one * mModel.heathBarSize * per1;
+            float per = mModel.curHeath / mModel.heath;
+            heathBar.localScale = Vector3.one * mModel.heathBarSize * per;
 
             //change pos
             transform.position = new Vector3(mModel.posX, 0, mModel.posZ);
@@ -281,7 +281,7 @@ public class Enemy : MonoBehaviour
         {
             mModel.curHeath -= model.damage;
 
-            float per = (float)mModel.curHeath / (float)mModel.heath;
+            float per = mModel.curHeath / mModel.heath;
             heathBar.localScale = Vector3.one * mModel.heathBarSize * per;
 
             // Freezing towers only ever lower speed, so a weaker freeze cannot speed up a slowed
