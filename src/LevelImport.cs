@@ -50,7 +50,6 @@ public class LevelImport : MonoBehaviour
 			Vector3 position;
 			position=new Vector3(float.Parse(item.Attribute("X").Value, CultureInfo.InvariantCulture),float.Parse(item.Attribute("Y").Value, CultureInfo.InvariantCulture),float.Parse(item.Attribute("Z").Value, CultureInfo.InvariantCulture));
 			Quaternion roat;
-			roat = new Quaternion ();
 			roat =Quaternion.identity;
 			// XR, YR and ZR are Euler angles in degrees.
 			roat.eulerAngles = new Vector3 (
