@@ -45,7 +45,7 @@ public class DrapDropController : MonoBehaviour
             Ray mRay = Camera.main.ScreenPointToRay(Input.mousePosition);
             // All hits are checked, so a TowerBase behind another collider is still found.
             RaycastHit[] hits = Physics.RaycastAll(mRay.origin, mRay.direction);
-            bool isNone = false;
+            bool isHit = false;
             for (int i = 0; i < hits.Length; i++)
             {
                 // While the marker is visible, base hits are ignored so the choice is kept until
@@ -64,13 +64,13 @@ public class DrapDropController : MonoBehaviour
                         initTowerOption();
                     }
 
-                    isNone = true;
+                    isHit = true;
                     break;
                 }
             }
 
 
-            if (!isNone)
+            if (!isHit)
             {
                 // Taps inside the tower panel plus a 50-unit margin, scaled by rateScreen, keep
                 // the panel open; the marker is hidden either way.
