@@ -60,14 +60,14 @@ public class InitCanvas : MonoBehaviour
 					mapContainer.GetChild(i).gameObject.SetActive(false);
 				}
 			}
-			txQuality.GetComponent<Text>().text = "QUALITY: LOWEST";
+			txQuality.text = "QUALITY: LOWEST";
 			break;
 		case 1:
-			txQuality.GetComponent<Text>().text = "QUALITY: LOW";
+			txQuality.text = "QUALITY: LOW";
 			break;
         case 2:
             Camera.main.GetComponent<Bloom>().enabled = true;
-                txQuality.GetComponent<Text>().text = "QUALITY: MEDIUM";
+                txQuality.text = "QUALITY: MEDIUM";
                 break;
 		case 3:
             Camera.main.GetComponent<Bloom>().enabled = true;
@@ -86,19 +86,19 @@ public class InitCanvas : MonoBehaviour
 
         if (PlayerPrefs.GetInt("MusicSound") == 0)
         {
-            imgSound.GetComponent<Image>().color = Color.white;
+            imgSound.color = Color.white;
         }
         else if (PlayerPrefs.GetInt("MusicSound") == 1)
         {
-            imgSound.GetComponent<Image>().color = Color.black;
+            imgSound.color = Color.black;
         }
         if (PlayerPrefs.GetInt("MusicMusic") == 0)
         {
-            imgMusic.GetComponent<Image>().color = Color.white;
+            imgMusic.color = Color.white;
         }
         else if (PlayerPrefs.GetInt("MusicMusic") == 1)
         {
-            imgMusic.GetComponent<Image>().color = Color.black;
+            imgMusic.color = Color.black;
             GameObject.Find("MainSound").transform.GetChild(3).gameObject.SetActive(false);
         }
 
